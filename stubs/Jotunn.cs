@@ -1,0 +1,147 @@
+// Stands in for the Jotunn modding library: item and recipe configs, cloned custom items, and the
+// managers that find the game's prefabs and keep what a plugin adds.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Jotunn
+{
+    public static class Main
+    {
+        public const string ModGuid = "com.jotunn.jotunn";
+    }
+}
+
+namespace Jotunn.Configs
+{
+    public class ItemConfig
+    {
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+    }
+
+    public class RecipeConfig
+    {
+        public string Name { get; set; }
+
+        public string Item { get; set; }
+
+        public int Amount { get; set; }
+
+        public string CraftingStation { get; set; }
+
+        public int MinStationLevel { get; set; }
+
+        public RequirementConfig[] Requirements { get; set; }
+    }
+
+    public class RequirementConfig
+    {
+        public RequirementConfig(string item, int amount, int amountPerLevel, bool recover)
+        {
+            Item = item;
+            Amount = amount;
+        }
+
+        public string Item { get; }
+
+        public int Amount { get; }
+    }
+
+    public static class CraftingStations
+    {
+        public const string Cauldron = "piece_cauldron";
+    }
+}
+
+namespace Jotunn.Entities
+{
+    public class CustomItem
+    {
+        // The clone gets its own item data, so edits to it leave the base item alone.
+        public CustomItem(string name, string basePrefabName, Configs.ItemConfig config)
+        {
+            ItemPrefab = Managers.PrefabManager.Cache.Prefabs[basePrefabName].Instantiate(name);
+            ItemDrop = ItemPrefab.GetComponent<ItemDrop>();
+            ItemDrop.m_itemData = ItemDrop.m_itemData.Clone();
+            ItemDrop.m_itemData.m_shared.m_name = config.Name;
+            ItemDrop.m_itemData.m_shared.m_description = config.Description;
+        }
+
+        public GameObject ItemPrefab { get; }
+
+        public ItemDrop ItemDrop { get; }
+    }
+
+    public class CustomRecipe
+    {
+        public CustomRecipe(Configs.RecipeConfig recipe)
+        {
+            Recipe = recipe;
+        }
+
+        public Configs.RecipeConfig Recipe { get; }
+    }
+}
+
+namespace Jotunn.Managers
+{
+    public static class PrefabManager
+    {
+        public static event Action OnVanillaPrefabsAvailable;
+
+        internal static void VanillaPrefabsAvailable()
+        {
+            OnVanillaPrefabsAvailable?.Invoke();
+        }
+
+        internal static void Reset()
+        {
+            OnVanillaPrefabsAvailable = null;
+            Cache.Prefabs.Clear();
+        }
+
+        public static class Cache
+        {
+            internal static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
+
+            public static T GetPrefab<T>(string name)
+            {
+                return Prefabs[name].GetComponent<T>();
+            }
+        }
+    }
+
+    public class ItemManager
+    {
+        public static ItemManager Instance { get; internal set; } = new ItemManager();
+
+        public List<Entities.CustomItem> Items { get; } = new List<Entities.CustomItem>();
+
+        public List<Entities.CustomRecipe> Recipes { get; } = new List<Entities.CustomRecipe>();
+
+        public void AddItem(Entities.CustomItem customItem)
+        {
+            Items.Add(customItem);
+        }
+
+        public void AddRecipe(Entities.CustomRecipe customRecipe)
+        {
+            Recipes.Add(customRecipe);
+        }
+    }
+}
+
+namespace Jotunn.Utils
+{
+    public static class AssetUtils
+    {
+        public static Sprite LoadSpriteFromFile(string spritePath)
+        {
+            // The bytes are read so a missing or unreadable file fails as it would in the game.
+            System.IO.File.ReadAllBytes(spritePath);
+            return new Sprite { name = System.IO.Path.GetFileNameWithoutExtension(spritePath) };
+        }
+    }
+}
