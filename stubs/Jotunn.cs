@@ -16,37 +16,26 @@ namespace Jotunn.Configs
 {
     public class ItemConfig
     {
-        public string Name { get; set; }
-
-        public string Description { get; set; }
+        public string Name, Description;
     }
 
     public class RecipeConfig
     {
-        public string Name { get; set; }
-
-        public string Item { get; set; }
-
-        public int Amount { get; set; }
-
-        public string CraftingStation { get; set; }
-
-        public int MinStationLevel { get; set; }
-
-        public RequirementConfig[] Requirements { get; set; }
+        public string Name, Item, CraftingStation;
+        public int Amount, MinStationLevel;
+        public RequirementConfig[] Requirements;
     }
 
     public class RequirementConfig
     {
+        public readonly string Item;
+        public readonly int Amount;
+
         public RequirementConfig(string item, int amount, int amountPerLevel, bool recover)
         {
             Item = item;
             Amount = amount;
         }
-
-        public string Item { get; }
-
-        public int Amount { get; }
     }
 
     public static class CraftingStations
@@ -59,6 +48,9 @@ namespace Jotunn.Entities
 {
     public class CustomItem
     {
+        public readonly GameObject ItemPrefab;
+        public readonly ItemDrop ItemDrop;
+
         // The clone gets its own item data, so edits to it leave the base item alone.
         public CustomItem(string name, string basePrefabName, Configs.ItemConfig config)
         {
@@ -68,20 +60,16 @@ namespace Jotunn.Entities
             ItemDrop.m_itemData.m_shared.m_name = config.Name;
             ItemDrop.m_itemData.m_shared.m_description = config.Description;
         }
-
-        public GameObject ItemPrefab { get; }
-
-        public ItemDrop ItemDrop { get; }
     }
 
     public class CustomRecipe
     {
+        public readonly Configs.RecipeConfig Recipe;
+
         public CustomRecipe(Configs.RecipeConfig recipe)
         {
             Recipe = recipe;
         }
-
-        public Configs.RecipeConfig Recipe { get; }
     }
 }
 
@@ -91,10 +79,7 @@ namespace Jotunn.Managers
     {
         public static event Action OnVanillaPrefabsAvailable;
 
-        internal static void VanillaPrefabsAvailable()
-        {
-            OnVanillaPrefabsAvailable?.Invoke();
-        }
+        internal static void VanillaPrefabsAvailable() => OnVanillaPrefabsAvailable?.Invoke();
 
         internal static void Reset()
         {
@@ -106,30 +91,19 @@ namespace Jotunn.Managers
         {
             internal static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
 
-            public static T GetPrefab<T>(string name)
-            {
-                return Prefabs[name].GetComponent<T>();
-            }
+            public static T GetPrefab<T>(string name) => Prefabs[name].GetComponent<T>();
         }
     }
 
     public class ItemManager
     {
-        public static ItemManager Instance { get; internal set; } = new ItemManager();
+        public static ItemManager Instance = new ItemManager();
+        public readonly List<Entities.CustomItem> Items = new List<Entities.CustomItem>();
+        public readonly List<Entities.CustomRecipe> Recipes = new List<Entities.CustomRecipe>();
 
-        public List<Entities.CustomItem> Items { get; } = new List<Entities.CustomItem>();
+        public void AddItem(Entities.CustomItem customItem) => Items.Add(customItem);
 
-        public List<Entities.CustomRecipe> Recipes { get; } = new List<Entities.CustomRecipe>();
-
-        public void AddItem(Entities.CustomItem customItem)
-        {
-            Items.Add(customItem);
-        }
-
-        public void AddRecipe(Entities.CustomRecipe customRecipe)
-        {
-            Recipes.Add(customRecipe);
-        }
+        public void AddRecipe(Entities.CustomRecipe customRecipe) => Recipes.Add(customRecipe);
     }
 }
 
@@ -137,9 +111,9 @@ namespace Jotunn.Utils
 {
     public static class AssetUtils
     {
+        // The file is read, so a missing or unreadable one fails as it would in the game.
         public static Sprite LoadSpriteFromFile(string spritePath)
         {
-            // The bytes are read so a missing or unreadable file fails as it would in the game.
             System.IO.File.ReadAllBytes(spritePath);
             return new Sprite { name = System.IO.Path.GetFileNameWithoutExtension(spritePath) };
         }

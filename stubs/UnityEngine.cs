@@ -9,17 +9,12 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name { get; set; }
+        public string name;
     }
 
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
-
-        internal Component Copy()
-        {
-            return (Component)MemberwiseClone();
-        }
+        internal Component Copy() => (Component)MemberwiseClone();
     }
 
     public class MonoBehaviour : Component
@@ -38,93 +33,63 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component, new()
         {
             var component = new T();
-            Attach(component);
+            components.Add(component);
             // The engine calls Awake as soon as the component is added.
-            typeof(T).GetMethod("Awake", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(component, null);
+            typeof(T).GetMethod("Awake", BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(component, null);
             return component;
         }
 
-        public T GetComponent<T>()
-        {
-            return components.OfType<T>().FirstOrDefault();
-        }
+        public T GetComponent<T>() => components.OfType<T>().First();
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return components.OfType<T>().ToArray();
-        }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => components.OfType<T>().ToArray();
 
-        // The copy's components are shallow copies, so its renderers share the original's materials.
+        // Components are copied shallowly, so the copy's renderers share the original's materials.
         internal GameObject Instantiate(string name)
         {
             var copy = new GameObject(name);
-            foreach (var component in components)
-            {
-                copy.Attach(component.Copy());
-            }
+            copy.components.AddRange(components.Select(c => c.Copy()));
             return copy;
-        }
-
-        private void Attach(Component component)
-        {
-            component.gameObject = this;
-            components.Add(component);
         }
     }
 
     public class Renderer : Component
     {
-        public Material[] sharedMaterials { get; set; } = new Material[0];
+        public Material[] sharedMaterials;
 
         // Reading gives this renderer its own copies, so edits don't reach other renderers.
         public Material[] materials
         {
-            get { return sharedMaterials.Select(m => new Material(m)).ToArray(); }
-            set { sharedMaterials = value; }
+            get => sharedMaterials.Select(m => new Material(m.properties)).ToArray();
+            set => sharedMaterials = value;
         }
     }
 
     public class Material : Object
     {
-        private readonly Dictionary<string, object> properties;
+        internal readonly Dictionary<string, object> properties;
 
-        // The names are the properties that the material's shader has.
-        public Material(string name, params string[] propertyNames)
+        // The keys are the properties that the material's shader has.
+        public Material(Dictionary<string, object> properties)
         {
-            this.name = name;
-            properties = propertyNames.ToDictionary(p => p, p => (object)null);
-        }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            properties = new Dictionary<string, object>(source.properties);
+            this.properties = new Dictionary<string, object>(properties);
         }
 
         public Texture mainTexture
         {
-            get { return properties.TryGetValue("_MainTex", out var texture) ? (Texture)texture : null; }
-            set { properties["_MainTex"] = value; }
+            get => (Texture)properties["_MainTex"];
+            set => properties["_MainTex"] = value;
         }
 
-        public bool HasProperty(string name)
-        {
-            return properties.ContainsKey(name);
-        }
+        public bool HasProperty(string name) => properties.ContainsKey(name);
 
-        public Color GetColor(string name)
-        {
-            return properties.TryGetValue(name, out var color) && color != null ? (Color)color : default(Color);
-        }
+        public Color GetColor(string name) => (Color)properties[name];
 
-        public void SetColor(string name, Color value)
-        {
-            properties[name] = value;
-        }
+        public void SetColor(string name, Color value) => properties[name] = value;
     }
 
     public class Texture : Object
     {
+        public readonly int width, height;
         internal readonly Color[] Pixels;
 
         protected Texture(int width, int height)
@@ -133,10 +98,6 @@ namespace UnityEngine
             this.height = height;
             Pixels = new Color[width * height];
         }
-
-        public int width { get; }
-
-        public int height { get; }
     }
 
     public enum TextureFormat
@@ -150,17 +111,11 @@ namespace UnityEngine
         {
         }
 
-        public Color[] GetPixels()
-        {
-            return (Color[])Pixels.Clone();
-        }
+        public Color[] GetPixels() => (Color[])Pixels.Clone();
 
-        public void SetPixels(Color[] colors)
-        {
-            colors.CopyTo(Pixels, 0);
-        }
+        public void SetPixels(Color[] colors) => colors.CopyTo(Pixels, 0);
 
-        // Uploads to the GPU in the engine; here the pixels already are where they are read.
+        // The engine uploads the pixels to the GPU here; there is none to upload to.
         public void Apply(bool updateMipmaps)
         {
         }
@@ -168,28 +123,22 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY)
         {
             var from = RenderTexture.active;
-            for (var y = 0; y < (int)source.height; y++)
+            for (var y = 0; y < source.height; y++)
             {
-                for (var x = 0; x < (int)source.width; x++)
-                {
-                    Pixels[(destY + y) * width + destX + x] = from.Pixels[((int)source.y + y) * from.width + (int)source.x + x];
-                }
+                Array.Copy(from.Pixels, (int)(source.y + y) * from.width + (int)source.x, Pixels, (destY + y) * width + destX, (int)source.width);
             }
         }
     }
 
     public class RenderTexture : Texture
     {
+        public static RenderTexture active;
+
         private RenderTexture(int width, int height) : base(width, height)
         {
         }
 
-        public static RenderTexture active { get; set; }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
-        {
-            return new RenderTexture(width, height);
-        }
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => new RenderTexture(width, height);
 
         public static void ReleaseTemporary(RenderTexture temp)
         {
@@ -198,10 +147,7 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-            source.Pixels.CopyTo(dest.Pixels, 0);
-        }
+        public static void Blit(Texture source, RenderTexture dest) => source.Pixels.CopyTo(dest.Pixels, 0);
     }
 
     public class Sprite : Object
@@ -223,9 +169,8 @@ namespace UnityEngine
 
     public struct Color
     {
+        public static readonly Color white = new Color(1f, 1f, 1f, 1f);
         public float r, g, b, a;
-
-        public static Color white => new Color(1f, 1f, 1f, 1f);
 
         public Color(float r, float g, float b, float a)
         {
@@ -235,15 +180,12 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public override string ToString()
-        {
-            return FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
-        }
+        public override string ToString() => FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
     }
 
     public struct Color32
     {
-        public byte r, g, b, a;
+        private readonly byte r, g, b, a;
 
         public Color32(byte r, byte g, byte b, byte a)
         {
@@ -253,17 +195,11 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public static implicit operator Color(Color32 c)
-        {
-            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        }
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
     }
 
     public static class Mathf
     {
-        public static float Clamp01(float value)
-        {
-            return Math.Max(0f, Math.Min(1f, value));
-        }
+        public static float Clamp01(float value) => Math.Max(0f, Math.Min(1f, value));
     }
 }
