@@ -25,8 +25,8 @@ public class ItemDrop : MonoBehaviour
 
         public enum ItemType
         {
-            Material = 1,
-            Consumable = 2,
+            Material,
+            Consumable,
         }
 
         public class SharedData
