@@ -8,7 +8,7 @@ namespace GoblinJerkyMod
 {
     [BepInPlugin("com.yourname.goblinjerky", "Goblin Jerky", "1.0.0")]
     [BepInDependency(Jotunn.Main.ModGuid)]
-    public class GoblinJerkyPlugin : BaseUnityPlugin
+    public class GoblinJerkyPluginV1 : BaseUnityPlugin
     {
         // Military green (#808644) made into a color Unity can use directly.
         private static readonly Color MeshTint = new Color32(128, 134, 68, 255);

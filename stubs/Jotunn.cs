@@ -16,7 +16,9 @@ namespace Jotunn.Configs
 {
     public class ItemConfig
     {
-        public string Name, Description;
+        public string Name, Description, CraftingStation;
+        public int MinStationLevel, Amount;
+        public RequirementConfig[] Requirements;
     }
 
     public class RecipeConfig

@@ -80,6 +80,11 @@ namespace UnityEngine
             set => properties["_MainTex"] = value;
         }
 
+        public Color color
+        {
+            set => SetColor("_Color", value);
+        }
+
         public bool HasProperty(string name) => properties.ContainsKey(name);
 
         public Color GetColor(string name) => (Color)properties[name];
