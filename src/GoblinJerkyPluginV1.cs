@@ -47,10 +47,9 @@ namespace GoblinJerkyMod
             var item = new CustomItem("GoblinJerky", "BoarJerky", config);
 
             // Same food stats as cooked lox meat.
-            ItemDrop cooked = PrefabManager.Cache.GetPrefab<ItemDrop>("CookedLoxMeat");
             // Food values are copied one at a time, so any food field not listed here keeps the
             // boar jerky's value.
-            var baseShared = cooked.m_itemData.m_shared;
+            var baseShared = PrefabManager.Cache.GetPrefab<ItemDrop>("CookedLoxMeat").m_itemData.m_shared;
             var shared = item.ItemDrop.m_itemData.m_shared;
             shared.m_food = baseShared.m_food;
             shared.m_foodStamina = baseShared.m_foodStamina;
